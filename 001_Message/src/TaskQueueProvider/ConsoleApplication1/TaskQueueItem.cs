@@ -1,0 +1,9 @@
+namespace TalroRio.Task.TaskQueueProvider
+{
+    public class TaskQueueItem
+    {
+        public TaskQueueItem()
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace TalroRio.Data.ContainerDefiner
+{
+    public interface IFileContainer
+    {
+        string FileContent { get; set; }
+    }
+}

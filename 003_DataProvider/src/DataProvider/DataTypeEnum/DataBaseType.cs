@@ -1,0 +1,8 @@
+namespace TalroRio.Data.DataTypeEnum
+{
+    public enum DataBaseType
+    {
+        SqlServer,
+        Oracle
+    }
+}
