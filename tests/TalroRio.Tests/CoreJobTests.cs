@@ -41,7 +41,7 @@ namespace TalroRio.Tests
 
             string strong = Cryptography.StrengthEncrypting("plain text", Key);
             Assert.Equal("plain text", Cryptography.StrengthDecrypting(strong, Key));
-            Cryptography.ChangeCryptoType(ISCTypeEnum.CryptographyType.Rijndael);
+            Assert.Equal("plain text", Cryptography.Decrypting(rijndael, Key));
         }
 
         [Fact]

@@ -37,7 +37,9 @@ namespace TalroRio.Security.Cryptography {
 			ChangeCryptoType(ISCTypeEnum.CryptographyType.Rijndael);
 			str = Decrypting(str, key);
 			ChangeCryptoType(ISCTypeEnum.CryptographyType.DES);
-			return Decrypting(str, key);
+			str = Decrypting(str, key);
+			ChangeCryptoType(ISCTypeEnum.CryptographyType.Rijndael);
+			return str;
 		}
 
 		/// <summary>
