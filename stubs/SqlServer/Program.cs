@@ -317,6 +317,30 @@ namespace TalroRio.Stubs.SqlServer
 
             static readonly Regex Ddl = new Regex(@"^(CREATE|DROP|ALTER)\s", RegexOptions.IgnoreCase);
 
+            /// <summary>T-SQL forms and their SQLite equivalents, applied outside string literals.</summary>
+            static readonly string[,] TSqlRewrites =
+            {
+                { @"(?<![\w@#])N(?=\x01)", "" },
+                { @"^(SELECT\s+)TOP\s*\(?\s*(\d+)\s*\)?\s+(.*)$", "$1$3 LIMIT $2" },
+                { @"\b(?:big|small|tiny)?int\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)(?:\s+PRIMARY\s+KEY)?", "INTEGER PRIMARY KEY AUTOINCREMENT" },
+                { @"\bSCOPE_IDENTITY\s*\(\s*\)|@@IDENTITY\b", "last_insert_rowid()" },
+                { @"\bGETDATE\s*\(\s*\)", "(datetime('now', 'localtime'))" },
+                { @"\b(n?varchar)\s*\(\s*max\s*\)", "$1" },
+                { @"\bdbo\.", "" },
+                { @"\bISNULL\s*\(", "IFNULL(" },
+                { @"\bLEN\s*\(", "LENGTH(" },
+            };
+
+            /// <summary>Rewrites one statement's T-SQL forms into SQLite's; the text of its string literals stays as it is.</summary>
+            static string Translate(string statement)
+            {
+                List<string> literals = new List<string>();
+                string s = Regex.Replace(statement, "'(?:[^']|'')*'", l => { literals.Add(l.Value); return "\x01" + (literals.Count - 1) + "\x02"; });
+                for (int i = 0; i < TSqlRewrites.GetLength(0); i++)
+                    s = Regex.Replace(s, TSqlRewrites[i, 0], TSqlRewrites[i, 1], RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                return Regex.Replace(s, "\x01(\\d+)\x02", l => literals[int.Parse(l.Groups[1].Value)]);
+            }
+
             void Execute(string sql, Dictionary<string, object> parms, bool inProc)
             {
                 List<string> statements = Split(sql);
@@ -327,7 +351,8 @@ namespace TalroRio.Stubs.SqlServer
                     try
                     {
                         Match m = CreateProcedure.Match(statements[i]);
-                        using (SqliteCommand cmd = new SqliteCommand(m.Success ? "INSERT OR REPLACE INTO stub_procedures VALUES (@n, @b)" : statements[i], _db, _tran))
+                        string text = m.Success ? "INSERT OR REPLACE INTO stub_procedures VALUES (@n, @b)" : Translate(statements[i]);
+                        using (SqliteCommand cmd = new SqliteCommand(text, _db, _tran))
                         {
                             if (m.Success)
                             {
@@ -336,7 +361,7 @@ namespace TalroRio.Stubs.SqlServer
                             }
                             else
                                 foreach (KeyValuePair<string, object> p in parms)
-                                    if (statements[i].IndexOf(p.Key, StringComparison.OrdinalIgnoreCase) >= 0)
+                                    if (text.IndexOf(p.Key, StringComparison.OrdinalIgnoreCase) >= 0)
                                         cmd.Parameters.AddWithValue(p.Key, p.Value);
                             using (SqliteDataReader reader = cmd.ExecuteReader())
                             {

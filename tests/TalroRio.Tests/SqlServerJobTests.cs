@@ -78,5 +78,23 @@ namespace TalroRio.Tests
             Assert.False(new LogProvider("SQLServerBelowLevelRender").WriteLog("quiet entry"));
             Assert.Equal(0, SqlProvider.ExecuteScalar("SELECT COUNT(*) FROM ILAppLog WHERE ILMessage = 'quiet entry'"));
         }
+
+        [Fact]
+        public void StandInTranslatesEverydayTSqlButNotTheTextOfLiterals()
+        {
+            SqlProvider.ExecuteNonQuery("DROP TABLE IF EXISTS dbo.Note; CREATE TABLE dbo.Note (Id int IDENTITY(1,1) PRIMARY KEY, Body nvarchar(max), Tag varchar(max), Added datetime DEFAULT GETDATE())");
+            Assert.Equal(1, SqlProvider.ExecuteNonQuery("INSERT INTO dbo.Note (Body, Tag) VALUES (N'茶 and N''s', 'TOP 1')"));
+            Assert.Equal(2, Convert.ToInt32(SqlProvider.ExecuteScalar("INSERT INTO dbo.Note (Body) VALUES (N'second'); SELECT SCOPE_IDENTITY()")));
+            Assert.Equal(2, Convert.ToInt32(SqlProvider.ExecuteScalar("SELECT @@IDENTITY")));
+            Assert.Equal("second", SqlProvider.ExecuteScalar("SELECT TOP 1 Body FROM dbo.Note ORDER BY Id DESC"));
+
+            DataRow first = new SqlProvider().ExecuteDataSet("SELECT Body, Tag FROM Note WHERE Id = 1", "Notes").Tables["Notes"].Rows[0];
+            Assert.Equal("茶 and N's", first["Body"]);
+            Assert.Equal("TOP 1", first["Tag"]);
+            DataRow second = new SqlProvider().ExecuteDataSet("SELECT ISNULL(Tag, 'none') AS Tag, LEN(N'second') AS Length, Added FROM dbo.Note WHERE Id = 2", "Notes").Tables["Notes"].Rows[0];
+            Assert.Equal("none", second["Tag"]);
+            Assert.Equal(6, Convert.ToInt32(second["Length"]));
+            Assert.Equal(DateTime.Today, ((DateTime)second["Added"]).Date);
+        }
     }
 }
