@@ -1,5 +1,4 @@
 using System.Data;
-using System.Data.Common;
 using System.Data.SqlClient;
 using TalroRio.Data.DataProvider;
 using Xunit;
@@ -24,9 +23,7 @@ namespace TalroRio.Tests
             Assert.Equal("two", DBProvider.ExecuteScalar("SELECT Name FROM Thing WHERE Id = @Id", CommandType.Text, new SqlParameter("@Id", 2)));
 
             DBProvider provider = new DBProvider();
-            DbDataReader reader = provider.ExecuteReader("SELECT Name FROM Thing ORDER BY Id");
-            string names = "";
-            while (reader.Read()) names += reader.GetString(0) + ",";
+            string names = StandInSqlServer.ReadColumn(provider.ExecuteReader("SELECT Name FROM Thing ORDER BY Id"), 0);
             provider.Dispose();
             Assert.Equal("one,two,three,", names);
 

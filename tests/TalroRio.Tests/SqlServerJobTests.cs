@@ -28,9 +28,7 @@ namespace TalroRio.Tests
             Assert.Equal("two", SqlProvider.ExecuteScalar("SELECT Name FROM Item WHERE Id = @Id", CommandType.Text, new SqlParameter("@Id", 2)));
 
             SqlProvider provider = new SqlProvider();
-            SqlDataReader reader = provider.ExecuteReader("SELECT Id, Name FROM Item ORDER BY Id");
-            string names = "";
-            while (reader.Read()) names += reader.GetString(1) + ",";
+            string names = StandInSqlServer.ReadColumn(provider.ExecuteReader("SELECT Id, Name FROM Item ORDER BY Id"), 1);
             provider.Dispose();
             Assert.Equal("one,two,three,", names);
 

@@ -1,3 +1,4 @@
+using System.Data.Common;
 using System.IO;
 using System.Text.RegularExpressions;
 using TalroRio.Data.DataProvider;
@@ -21,6 +22,14 @@ namespace TalroRio.Tests
                 if (batch.Trim().Length > 0)
                     SqlProvider.ExecuteNonQuery(batch);
             _started = true;
+        }
+
+        /// <summary>Reads a reader to its end and joins one column of every row, each followed by a comma.</summary>
+        public static string ReadColumn(DbDataReader reader, int column)
+        {
+            string values = "";
+            while (reader.Read()) values += reader.GetString(column) + ",";
+            return values;
         }
     }
 }
