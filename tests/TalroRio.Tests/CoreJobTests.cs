@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using TalroRio.Data.DataProvider;
 using TalroRio.ILDateTime;
 using TalroRio.Security.Cryptography;
@@ -14,6 +15,7 @@ namespace TalroRio.Tests
     public class CoreJobTests : SuitConfigProvider
     {
         const string Key = "Tr8Key01";
+        public const string PlainKey = "TalroRio.Data.Configuration.PlainConnectString";
 
         [Fact]
         public void SettingsAreReadFromItemsSectionsAndTheBuiltConnectionString()
@@ -23,6 +25,7 @@ namespace TalroRio.Tests
             Hashtable db = GetSection("TalroRio.Data.Configuration/DataBaseConnection");
             Assert.Equal("sa", db["UserID"]);
             Assert.Equal("Server=127.0.0.1,14331;User ID=sa;Pwd=s3cret;DataBase=TalroRio;Pooling=false;", GetConnectionString("No.Such.Key"));
+            Assert.Equal(GetItem(PlainKey), GetConnectionString(PlainKey));
         }
 
         [Fact]
@@ -42,6 +45,12 @@ namespace TalroRio.Tests
             string strong = Cryptography.StrengthEncrypting("plain text", Key);
             Assert.Equal("plain text", Cryptography.StrengthDecrypting(strong, Key));
             Assert.Equal("plain text", Cryptography.Decrypting(rijndael, Key));
+
+            Parallel.For(0, 2000, i => Assert.Equal("text " + i, Cryptography.StrengthDecrypting(Cryptography.StrengthEncrypting("text " + i, Key), Key)));
+            Assert.Equal("茶 text", Cryptography.Decrypting(Cryptography.Encrypting("茶 text", Key), Key));
+            const string LongKey = "a key of twenty-four chr";
+            Assert.Equal("plain text", Cryptography.Decrypting(Cryptography.Encrypting("plain text", LongKey), LongKey));
+            Assert.Equal("plain text", Cryptography.StrengthDecrypting(Cryptography.StrengthEncrypting("plain text", LongKey), LongKey));
         }
 
         [Fact]
@@ -51,9 +60,10 @@ namespace TalroRio.Tests
             File.Delete(file);
             Assert.True(TextProvider.CreateFile(file));
             TextProvider.AppendFile("first line", file);
-            TextProvider.AppendFile("second line", file);
+            TextProvider.AppendFile("second line 第二行", file);
             string content = TextProvider.GetContent(file);
             Assert.Contains("first line", content);
+            Assert.Contains("second line 第二行", content);
             Assert.True(content.IndexOf("first line") < content.IndexOf("second line"));
             File.Delete(file);
             Assert.Equal(string.Empty, TextProvider.GetContent(file));

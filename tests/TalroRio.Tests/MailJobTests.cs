@@ -48,18 +48,24 @@ namespace TalroRio.Tests
             AppDomain domain = AppDomain.CreateDomain("async", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = config });
             domain.DoCallBack(() => new ILMail("async@talrorio.example", "Async", "sent async").SendMail());
             Assert.Equal("async@talrorio.example", Received().ToAddresses[0].ToString());
+
+            _smtp.Stop();
+            File.Delete("TalroRioDebug.txt");
+            domain.DoCallBack(() => new ILMail("async@talrorio.example", "Async", "not sent").SendMail());
+            for (int i = 0; i < 100 && !File.Exists("TalroRioDebug.txt"); i++) Thread.Sleep(100);
+            Assert.Contains("TalroRio(", File.ReadAllText("TalroRioDebug.txt"));
             AppDomain.Unload(domain);
         }
 
         [Fact]
         public void MailAppenderSendsTheFilledTemplate()
         {
-            Assert.True(new LogProvider(Appenders.Mail).WriteLog(new LogEntity("disk full") { Level = "Fatal", Source = "Storage" }));
+            Assert.True(new LogProvider(Appenders.Mail).WriteLog(new LogEntity("disk full @exception") { Level = "Fatal", Source = "Storage" }));
             SmtpMessage mail = Received();
             Assert.Equal("admin@talrorio.example", mail.ToAddresses[0].ToString());
             Assert.Equal("TalroRioFW Log Message", mail.Headers["Subject"]);
             Assert.Contains("[Fatal]", mail.MessageParts[0].BodyData);
-            Assert.Contains("Storage Default: disk full<br> ->Default", mail.MessageParts[0].BodyData);
+            Assert.Contains("Storage Default: disk full @exception<br> ->Default", mail.MessageParts[0].BodyData);
         }
 
         [Fact]

@@ -35,6 +35,12 @@ namespace TalroRio.Tests
             DataSet ds = new SqlProvider().ExecuteDataSet("SELECT * FROM Item WHERE Id > 1", "Items");
             Assert.Equal(2, ds.Tables["Items"].Rows.Count);
             Assert.Equal("three", ds.Tables["Items"].Rows[1]["Name"]);
+
+            SqlProvider failing = new SqlProvider();
+            Assert.Throws<ArgumentException>(() => failing.ExecuteReader("SELECT * FROM Item WHERE Id = @Id", CommandType.Text, StandInSqlServer.OwnedParameter()));
+            Assert.Equal(ConnectionState.Closed, failing.conn.State);
+            Assert.Throws<SqlException>(() => failing.ExecuteDataSet("SELECT * FROM NoSuchTable"));
+            Assert.Equal(ConnectionState.Closed, failing.conn.State);
         }
 
         [Fact]
@@ -43,6 +49,10 @@ namespace TalroRio.Tests
             Assert.Equal(1, SqlProvider.ExecuteNonQuery("INSERT INTO Item VALUES (1, 'kept')", true, CommandType.Text));
             Assert.Throws<SqlException>(() => SqlProvider.ExecuteNonQuery("INSERT INTO Item VALUES (2, 'lost'); INSERT INTO NoSuchTable VALUES (1)", true, CommandType.Text));
             Assert.Equal(1, SqlProvider.ExecuteScalar("SELECT COUNT(*) FROM Item"));
+
+            SqlConnection connection = new SqlConnection(SuitConfigProvider.GetItem("TalroRio.Data.Configuration.SqlServerConnectString"));
+            Assert.Throws<ArgumentException>(() => SqlProvider.ExecuteNonQuery("INSERT INTO Item VALUES (@Id, 'nine')", true, connection, CommandType.Text, StandInSqlServer.OwnedParameter()));
+            Assert.Equal(ConnectionState.Closed, connection.State);
         }
 
         [Fact]
@@ -61,12 +71,13 @@ namespace TalroRio.Tests
         [InlineData(Appenders.SQLServerUsingSP)]
         public void LogAppenderWritesTheEntry(Appenders render)
         {
-            string message = "it's logged by " + render;
-            LogEntity entity = new LogEntity(message) { Source = "TestSource", Level = "Error" };
+            string message = "it's logged by " + render + " @exception";
+            LogEntity entity = new LogEntity(message) { Source = "TestSource" };
             Assert.True(new LogProvider(render).WriteLog(entity));
             DataSet ds = new SqlProvider().ExecuteDataSet("SELECT * FROM ILAppLog WHERE ILMessage = @m", CommandType.Text, "Log", new SqlParameter("@m", message));
             Assert.Equal(1, ds.Tables["Log"].Rows.Count);
             Assert.Equal("TestSource", ds.Tables["Log"].Rows[0]["ILSource"]);
+            Assert.Equal("Info", ds.Tables["Log"].Rows[0]["ILLevel"]);
             Assert.Equal(DateTime.Parse(entity.EventDate), ds.Tables["Log"].Rows[0]["ILEventDate"]);
         }
 

@@ -74,6 +74,13 @@ namespace TalroRio.Tests
                 case "log":
                     r.Write(new LogProvider(Appenders.File).WriteLog(new LogEntity(context.Request.QueryString["message"])));
                     break;
+                case "raw":
+                    r.Write(new LogProvider(Appenders.File).WriteLog(context.Request.QueryString["message"]));
+                    break;
+                case "burst":
+                    System.Threading.Tasks.Parallel.For(0, 400, i => new LogProvider(Appenders.File).WriteLog(new LogEntity("entry" + i + ".")));
+                    r.Write("done");
+                    break;
                 case "containers":
                     foreach (CacheType? mode in new CacheType?[] { null, CacheType.HttpRuntimeCache, CacheType.HttpContextCache })
                     {
@@ -91,6 +98,7 @@ namespace TalroRio.Tests
                 case "settings":
                     // Mono unloads the site as soon as web.config changes, killing this request; .NET lets it finish.
                     typeof(System.Web.Configuration.WebConfigurationManager).GetMethod("SuppressAppReload", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, new object[] { true });
+                    context.RewritePath("sub/Job.ashx"); // the settings are edited from a page in a subfolder
                     r.Write(SuitConfigProvider.ModifyItem("TalroRio.AppLog.Configuration.Level", "Warn") + " " + SuitConfigProvider.ModifyItem("No.Such.Key", "x") + " "
                         + SuitConfigProvider.AppendItem("TalroRio.Added", "added") + " " + SuitConfigProvider.AppendItem("TalroRio.Added", "again") + " "
                         + SuitConfigProvider.RemoveElement("TalroRio.ExceptionProcess.ExceptionProcessProvider.DebugInfo"));

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace TalroRio.Tests
@@ -11,8 +12,8 @@ namespace TalroRio.Tests
         [InlineData("ThrowOriginalWithLog", true, "rethrown broken <job>")]
         [InlineData("ThrowFriendlyWithLog", true, "错误信息：broken &lt;job&gt;")]
         [InlineData("ThrowSimpleWithoutLog", false, Simple)]
-        [InlineData("ShowSimpleWithLog", true, Simple + "returned False")]
-        [InlineData("HideWithLog", true, "returned False")]
+        [InlineData("ShowSimpleWithLog", true, Simple + "returned True")]
+        [InlineData("HideWithLog", true, "returned True")]
         public void ExceptionIsProcessedInTheConfiguredStyle(string style, bool logged, string response)
         {
             TestSite site = new TestSite("TalroRio.ExceptionProcess.Configuration.ProcessStyle=" + style, "//FileRender/AppenderInf=~/app.log");
@@ -38,11 +39,26 @@ namespace TalroRio.Tests
             Assert.Equal("True", site.Get("job=log&message=first"));
             Assert.Equal("True", site.Get("job=log&message=second"));
             Assert.Equal("", site.Read("app.log"));
-            site.Get("job=log&message=third");
+            site.Get("job=log&message=third%20@exception");
             string log = site.Read("app.log");
-            Assert.True(log.IndexOf("first") >= 0 && log.IndexOf("first") < log.IndexOf("second") && log.IndexOf("second") < log.IndexOf("third"));
+            Assert.True(log.IndexOf("first") >= 0 && log.IndexOf("first") < log.IndexOf("second") && log.IndexOf("second") < log.IndexOf("third @exception"));
             site.Get("job=log&message=fourth");
             Assert.DoesNotContain("fourth", site.Read("app.log"));
+
+            site.Get("job=raw&message=nofields");
+            site.Get("job=log&message=fifth");
+            site.Get("job=log&message=sixth");
+            Assert.Equal(1, Regex.Matches(site.Read("app.log"), "fourth").Count);
+        }
+
+        [Fact]
+        public void BufferedFileLogKeepsEveryEntryOfConcurrentRequestsOnce()
+        {
+            TestSite site = new TestSite("TalroRio.AppLog.Configuration.BufferSize=4", "//FileRender/AppenderInf=~/app.log");
+            Assert.Equal("done", site.Get("job=burst"));
+            string log = site.Read("app.log");
+            for (int i = 0; i < 400; i++)
+                Assert.Equal(1, Regex.Matches(log, "entry" + i + @"\.").Count);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.Data.OracleClient;
+using System.Text.RegularExpressions;
 
 
 
@@ -58,11 +59,12 @@ namespace TalroRio.Data.DataProvider
             {
                 conn.Open();
                 OracleTransaction trans = conn.BeginTransaction();
-                PrepareCommand(cmd, conn, trans, cmdType, cmdText, commandParameters);
 
                 try
                 {
-                    string[] sqlArry = cmd.CommandText.Split('!');
+                    PrepareCommand(cmd, conn, trans, cmdType, cmdText, commandParameters);
+                    //以字符串常量以外且非!=的!分隔多个sql命令
+                    string[] sqlArry = Regex.Split(cmd.CommandText, "!(?!=)(?=(?:[^']*'[^']*')*[^']*$)");
                     foreach (string temp in sqlArry)  //多个sql命令在一个连接中执行
                     {
                         cmd.CommandText = temp;
@@ -181,8 +183,17 @@ namespace TalroRio.Data.DataProvider
         {
             conn = connection;
             cmd = new OracleCommand();
-            PrepareCommand(cmd, conn, null, cmdType, cmdText, commandParameters);
-            odr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                PrepareCommand(cmd, conn, null, cmdType, cmdText, commandParameters);
+                odr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                //未能返回OracleDataReader时由此关闭连接
+                CloseConnection(conn);
+                throw;
+            }
             return odr;
         }
         #endregion
@@ -247,8 +258,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText).Fill(ds);
-                this.Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText).Fill(ds);
+                }
+                finally
+                {
+                    this.Dispose();
+                }
                 return ds;
             }
         }
@@ -257,8 +274,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText, connectionKey).Fill(ds);
-                this.Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, connectionKey).Fill(ds);
+                }
+                finally
+                {
+                    this.Dispose();
+                }
                 return ds;
             }
         }
@@ -267,8 +290,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText, cmdType, connectionKey, commandParameters).Fill(ds, srcTable);
-                this.Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, cmdType, connectionKey, commandParameters).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    this.Dispose();
+                }
                 return ds;
             }
         }
@@ -277,8 +306,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText, cmdType, commandParameters).Fill(ds, srcTable);
-                this.Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, cmdType, commandParameters).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    this.Dispose();
+                }
                 return ds;
             }
         }
@@ -287,8 +322,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText).Fill(ds, srcTable);
-                this.Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    this.Dispose();
+                }
                 return ds;
             }
         }
@@ -297,8 +338,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText, connectionKey).Fill(ds, srcTable);
-                this.Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, connectionKey).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    this.Dispose();
+                }
                 return ds;
             }
         }

@@ -8,6 +8,7 @@ namespace TalroRio.Message.Mail
     using System.Net.Mail;
     using System.Text;
     using TalroRio.Data.DataProvider;
+    using TalroRio.ILDateTime;
     using TalroRio.Security.Cryptography;
 
     public class ILMail
@@ -80,6 +81,10 @@ namespace TalroRio.Message.Mail
             this._Body = Body;
         }
 
+        /// <summary>
+        /// 发送邮件
+        /// </summary>
+        /// <returns>同步方式为已发送；异步方式仅表示已开始发送，发送失败时于开启调试信息时写入调试文件</returns>
         public bool SendMail()
         {
             Hashtable ht = SuitConfigProvider.GetSection("TalroRio.Message.Configuration/SendMail");
@@ -134,14 +139,22 @@ namespace TalroRio.Message.Mail
             if (IsSendAsync)
             {
                 //异步方式. 
+                //邮件发送完毕时调用的回调方法。(须在开始发送前挂上)
+                mySmtp.SendCompleted += new SendCompletedEventHandler(SendMailCompleted);
                 //传递给当邮件发送完毕时调用的方法的唯一标记。（一般这个标记会设置和MailMessage实例相关的信息）
                 mySmtp.SendAsync(message, message);
-                //邮件发送完毕时调用的回调方法。
-                mySmtp.SendCompleted += new SendCompletedEventHandler(SendMailCompleted);
             }
             else
             {
-                mySmtp.Send(message);
+                try
+                {
+                    mySmtp.Send(message);
+                }
+                finally
+                {
+                    message.Dispose();
+                    mySmtp.Dispose();
+                }
             }
 
             return true;
@@ -149,6 +162,11 @@ namespace TalroRio.Message.Mail
 
         void SendMailCompleted(object sender, AsyncCompletedEventArgs e)
         {
+            //异步发送失败时，开启调试信息则写入调试文件
+            if (e.Error != null && SuitConfigProvider.GetItem("TalroRio.ExceptionProcess.ExceptionProcessProvider.IsOpenDebugInfo") == "True")
+                TextProvider.AppendFile("TalroRio(" + DateTimeFun.GetFullDateTime() + ")>\r\n" + e.Error.Message + "\r\n" + e.Error.Source + "\r\n" + e.Error.StackTrace + "\r\n" + e.Error.TargetSite, SuitConfigProvider.GetItem("TalroRio.ExceptionProcess.ExceptionProcessProvider.DebugInfo"));
+            ((MailMessage)e.UserState).Dispose();
+            ((SmtpClient)sender).Dispose();
         }
     }
 }

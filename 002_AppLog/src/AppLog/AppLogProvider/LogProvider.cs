@@ -10,6 +10,7 @@ using System.Data.SqlClient;
 using System.Data.OracleClient;
 using TalroRio.Message.Mail;
 using TalroRio.HttpContent.HttpContentProvider;
+using System.Text.RegularExpressions;
 
 namespace TalroRio.AppLog.AppLogProvider
 {
@@ -31,6 +32,10 @@ namespace TalroRio.AppLog.AppLogProvider
 		private TalroRio.AppLog.DataTypeEnum.Level _globalLevel = (TalroRio.AppLog.DataTypeEnum.Level)Enum.Parse(typeof(TalroRio.AppLog.DataTypeEnum.Level), SuitConfigProvider.GetItem("TalroRio.AppLog.Configuration.Level"));
 		//log buffer每次写入的buffer大小
 		private int _globalBufferSize = Convert.ToInt32(SuitConfigProvider.GetItem("TalroRio.AppLog.Configuration.BufferSize"));
+		//日志内容格式中的占位符，依次对应 EventDate;Level;Source;Trigger;Message;Exception，数据库写入时即为参数名
+		private static readonly string[] LogTokens = { "@eventDate", "@level", "@source", "@trigger", "@message", "@exception" };
+		//读取、加入及写出缓存中的日志时须先取得此锁
+		private static readonly object _logBufferLock = new object();
 
 		#region 构造函数
 		/// <summary>
@@ -110,12 +115,8 @@ namespace TalroRio.AppLog.AppLogProvider
 			tmpstr += "\r\n\r\n";
 			tmpstr += @"------------------------------------------------------------------------------------------------------------------------------------------------";
 			tmpstr = tmpstr.Replace("->", "\r\n ->");//回车换行一下好看点
-			tmpstr = tmpstr.Replace("@eventDate", ModInfStr[0].ToString());
-			tmpstr = tmpstr.Replace("@level", ModInfStr[1].ToString());
-			tmpstr = tmpstr.Replace("@source", ModInfStr[2].ToString());
-			tmpstr = tmpstr.Replace("@trigger", ModInfStr[3].ToString());
-			tmpstr = tmpstr.Replace("@message", ModInfStr[4].ToString());
-			tmpstr = tmpstr.Replace("@exception", ModInfStr[5].ToString());
+			//所有占位符一次替换，日志内容中的占位符文字不再被替换
+			tmpstr = Regex.Replace(tmpstr, string.Join("|", LogTokens), m => ModInfStr[Array.IndexOf(LogTokens, m.Value)]);
 
 			return TextProvider.AppendFile(tmpstr, AppenderInf);
 		}
@@ -138,12 +139,8 @@ namespace TalroRio.AppLog.AppLogProvider
 				string[] ModInfStr = MailContent.Split(';');
 
 				tmpstr = tmpstr.Replace("->", "<br> ->");//回车换行一下好看点
-				tmpstr = tmpstr.Replace("@eventDate", ModInfStr[0].ToString());
-				tmpstr = tmpstr.Replace("@level", ModInfStr[1].ToString());
-				tmpstr = tmpstr.Replace("@source", ModInfStr[2].ToString());
-				tmpstr = tmpstr.Replace("@trigger", ModInfStr[3].ToString());
-				tmpstr = tmpstr.Replace("@message", ModInfStr[4].ToString());
-				tmpstr = tmpstr.Replace("@exception", ModInfStr[5].ToString());
+				//所有占位符一次替换，日志内容中的占位符文字不再被替换
+				tmpstr = Regex.Replace(tmpstr, string.Join("|", LogTokens), m => ModInfStr[Array.IndexOf(LogTokens, m.Value)]);
 
 				ILMail ilm = new ILMail();
 				ilm.Receiver = MailReceiver;
@@ -189,13 +186,11 @@ namespace TalroRio.AppLog.AppLogProvider
 					case Appenders.SQLServerUsingText:
 						string tmpSqlText = _ht["AppenderContent"].ToString();
 						string[] ParmsTextArray = LogData.Split(';');
-						tmpSqlText = tmpSqlText.Replace("@eventDate", "'" + ParmsTextArray[0].ToString().Replace("'", "''") + "'");
-						tmpSqlText = tmpSqlText.Replace("@level", "'" + ParmsTextArray[1].ToString().Replace("'", "''") + "'");
-						tmpSqlText = tmpSqlText.Replace("@source", "'" + ParmsTextArray[2].ToString().Replace("'", "''") + "'");
-						tmpSqlText = tmpSqlText.Replace("@trigger", "'" + ParmsTextArray[3].ToString().Replace("'", "''") + "'");
-						tmpSqlText = tmpSqlText.Replace("@message", "'" + ParmsTextArray[4].ToString().Replace("'", "''") + "'");
-						tmpSqlText = tmpSqlText.Replace("@exception", "'" + ParmsTextArray[5].ToString().Replace("'", "''") + "'");
-						SqlProvider.ExecuteNonQuery(tmpSqlText, AppenderInf);
+						//语句中的占位符即为参数
+						SqlParameter[] SqlTextParas = new SqlParameter[LogTokens.Length];
+						for (int i = 0; i < LogTokens.Length; i++)
+							SqlTextParas[i] = new SqlParameter(LogTokens[i], ParmsTextArray[i].ToString());
+						SqlProvider.ExecuteNonQuery(tmpSqlText, AppenderInf, false, CommandType.Text, SqlTextParas);
 						break;
 					#endregion SQLServerUsingText
 
@@ -225,13 +220,16 @@ namespace TalroRio.AppLog.AppLogProvider
 					case Appenders.OracleUsingText:
 						string tmpOraText = _ht["AppenderContent"].ToString();
 						string[] ParmsTextArrayOra = LogData.Split(';');
-						tmpOraText = tmpOraText.Replace("@eventDate", "'" + ParmsTextArrayOra[0].ToString().Replace("'", "''") + "'");
-						tmpOraText = tmpOraText.Replace("@level", "'" + ParmsTextArrayOra[1].ToString().Replace("'", "''") + "'");
-						tmpOraText = tmpOraText.Replace("@source", "'" + ParmsTextArrayOra[2].ToString().Replace("'", "''") + "'");
-						tmpOraText = tmpOraText.Replace("@trigger", "'" + ParmsTextArrayOra[3].ToString().Replace("'", "''") + "'");
-						tmpOraText = tmpOraText.Replace("@message", "'" + ParmsTextArrayOra[4].ToString().Replace("'", "''") + "'");
-						tmpOraText = tmpOraText.Replace("@exception", "'" + ParmsTextArrayOra[5].ToString().Replace("'", "''") + "'");
-						OracleProvider.ExecuteNonQuery(tmpOraText, AppenderInf);
+						//语句中的占位符改为Oracle的绑定变量(:eventDate等)，只传语句用到的参数
+						List<OracleParameter> OraTextPara = new List<OracleParameter>();
+						for (int i = 0; i < LogTokens.Length; i++)
+						{
+							if (tmpOraText.IndexOf(LogTokens[i]) < 0)
+								continue;
+							tmpOraText = tmpOraText.Replace(LogTokens[i], ":" + LogTokens[i].Substring(1));
+							OraTextPara.Add(new OracleParameter(LogTokens[i].Substring(1), ParmsTextArrayOra[i].ToString()));
+						}
+						OracleProvider.ExecuteNonQuery(tmpOraText, AppenderInf, false, CommandType.Text, OraTextPara.ToArray());
 						break;
 					#endregion OracleUsingText
 
@@ -263,6 +261,7 @@ namespace TalroRio.AppLog.AppLogProvider
 				if (IsDebug)
 				{
 					TalroRio.Data.DataProvider.TextProvider.AppendFile(e.Message + "\r\n" + e.Source + "\r\n" + e.StackTrace + "\r\n" + e.TargetSite, TalroRio.Data.DataProvider.SuitConfigProvider.GetItem("TalroRio.ExceptionProcess.ExceptionProcessProvider.DebugInfo"));
+					throw;
 				}
 				else
 				{
@@ -292,26 +291,30 @@ namespace TalroRio.AppLog.AppLogProvider
 					AppenderInf_file = _ht["AppenderInf"].ToString();
 					if (_globalBufferSize > 0)
 					{
-						cp = new CacheProvider("TalroRioAppLog_File");
-						al_file = new ArrayList(_globalBufferSize + 2);
-						if (cp.IsExit())
-							al_file = (ArrayList)cp.GetContent();
-						if (al_file.Count < _globalBufferSize)
+						lock (_logBufferLock)
 						{
-							al_file.Add(LogContent);
-							cp.UpdateContent(al_file);
-						}
-						else
-						{
-							al_file.Add(LogContent);
-							foreach (string tmp in al_file)
+							cp = new CacheProvider("TalroRioAppLog_File");
+							al_file = new ArrayList(_globalBufferSize + 2);
+							if (cp.IsExit())
+								al_file = (ArrayList)cp.GetContent();
+							if (al_file.Count < _globalBufferSize)
 							{
-								Write2Appender(tmp, AppenderInf_file);
+								al_file.Add(LogContent);
+								cp.UpdateContent(al_file);
 							}
-							//写完application之后，释放application的内存
-							al_file.Clear();
-							al_file = null;
-							cp.Remove();
+							else
+							{
+								al_file.Add(LogContent);
+								//先移除缓存，写出失败时已写出的日志不会再被写出
+								cp.Remove();
+								foreach (string tmp in al_file)
+								{
+									Write2Appender(tmp, AppenderInf_file);
+								}
+								//写完application之后，释放application的内存
+								al_file.Clear();
+								al_file = null;
+							}
 						}
 					}
 					else
@@ -320,28 +323,32 @@ namespace TalroRio.AppLog.AppLogProvider
 				case "Mail":
 					if (_globalBufferSize > 0)
 					{
-						//邮件缓存到配置的数值后才一起发送
-						//从application读取数据
-						cp = new CacheProvider("TalroRioAppLog_Mail");
-						al_file = new ArrayList(_globalBufferSize + 2);
-						if (cp.IsExit())
-							al_file = (ArrayList)cp.GetContent();
-						if (al_file.Count < _globalBufferSize)
+						lock (_logBufferLock)
 						{
-							al_file.Add(LogContent);
-							cp.UpdateContent(al_file);
-						}
-						else
-						{
-							al_file.Add(LogContent);
-							foreach (string tmp in al_file)
+							//邮件缓存到配置的数值后才一起发送
+							//从application读取数据
+							cp = new CacheProvider("TalroRioAppLog_Mail");
+							al_file = new ArrayList(_globalBufferSize + 2);
+							if (cp.IsExit())
+								al_file = (ArrayList)cp.GetContent();
+							if (al_file.Count < _globalBufferSize)
 							{
-								Write2Appender(_ht["AppenderInf"].ToString(), tmp, "TalroRioFW Log Message");
+								al_file.Add(LogContent);
+								cp.UpdateContent(al_file);
 							}
-							//写完application之后，释放application的内存
-							al_file.Clear();
-							al_file = null;
-							cp.Remove();
+							else
+							{
+								al_file.Add(LogContent);
+								//先移除缓存，写出失败时已写出的日志不会再被写出
+								cp.Remove();
+								foreach (string tmp in al_file)
+								{
+									Write2Appender(_ht["AppenderInf"].ToString(), tmp, "TalroRioFW Log Message");
+								}
+								//写完application之后，释放application的内存
+								al_file.Clear();
+								al_file = null;
+							}
 						}
 					}
 					else
@@ -350,40 +357,44 @@ namespace TalroRio.AppLog.AppLogProvider
 				case "SQLServer":
 					if (_globalBufferSize > 0)
 					{
-						//从application读取数据
-						cp = new CacheProvider("TalroRioAppLog_SQLServer");
-						al_file = new ArrayList(_globalBufferSize + 2);
-						if (cp.IsExit())
-							al_file = (ArrayList)cp.GetContent();
+						lock (_logBufferLock)
+						{
+							//从application读取数据
+							cp = new CacheProvider("TalroRioAppLog_SQLServer");
+							al_file = new ArrayList(_globalBufferSize + 2);
+							if (cp.IsExit())
+								al_file = (ArrayList)cp.GetContent();
 
-						if (al_file.Count < _globalBufferSize)
-						{
-							al_file.Add(LogContent);
-							cp.UpdateContent(al_file);
-						}
-						else
-						{
-							al_file.Add(LogContent);
-							switch (_ht["AppenderType"].ToString())
+							if (al_file.Count < _globalBufferSize)
 							{
-								case "Text":
-									foreach (string tmp in al_file)
-									{
-										Write2Appender(Appenders.SQLServerUsingText, _ht["AppenderInf"].ToString(), tmp);
-									}
-									break;
-								case "StoredProcedure":
-									foreach (string tmp in al_file)
-									{
-										Write2Appender(Appenders.SQLServerUsingSP, _ht["AppenderInf"].ToString(), tmp);
-									}
-									break;
+								al_file.Add(LogContent);
+								cp.UpdateContent(al_file);
 							}
+							else
+							{
+								al_file.Add(LogContent);
+								//先移除缓存，写出失败时已写出的日志不会再被写出
+								cp.Remove();
+								switch (_ht["AppenderType"].ToString())
+								{
+									case "Text":
+										foreach (string tmp in al_file)
+										{
+											Write2Appender(Appenders.SQLServerUsingText, _ht["AppenderInf"].ToString(), tmp);
+										}
+										break;
+									case "StoredProcedure":
+										foreach (string tmp in al_file)
+										{
+											Write2Appender(Appenders.SQLServerUsingSP, _ht["AppenderInf"].ToString(), tmp);
+										}
+										break;
+								}
 
-							//写完application之后，释放application的内存
-							al_file.Clear();
-							al_file = null;
-							cp.Remove();
+								//写完application之后，释放application的内存
+								al_file.Clear();
+								al_file = null;
+							}
 						}
 					}
 					else
@@ -402,40 +413,44 @@ namespace TalroRio.AppLog.AppLogProvider
 				case "Oracle":
 					if (_globalBufferSize > 0)
 					{
-						//从application读取数据
-						cp = new CacheProvider("TalroRioAppLog_Oracle");
-						al_file = new ArrayList(_globalBufferSize + 2);
-						if (cp.IsExit())
-							al_file = (ArrayList)cp.GetContent();
+						lock (_logBufferLock)
+						{
+							//从application读取数据
+							cp = new CacheProvider("TalroRioAppLog_Oracle");
+							al_file = new ArrayList(_globalBufferSize + 2);
+							if (cp.IsExit())
+								al_file = (ArrayList)cp.GetContent();
 
-						if (al_file.Count < _globalBufferSize)
-						{
-							al_file.Add(LogContent);
-							cp.UpdateContent(al_file);
-						}
-						else
-						{
-							al_file.Add(LogContent);
-							switch (_ht["AppenderType"].ToString())
+							if (al_file.Count < _globalBufferSize)
 							{
-								case "Text":
-									foreach (string tmp in al_file)
-									{
-										Write2Appender(Appenders.OracleUsingText, _ht["AppenderInf"].ToString(), tmp);
-									}
-									break;
-								case "StoredProcedure":
-									foreach (string tmp in al_file)
-									{
-										Write2Appender(Appenders.OracleUsingSP, _ht["AppenderInf"].ToString(), tmp);
-									}
-									break;
+								al_file.Add(LogContent);
+								cp.UpdateContent(al_file);
 							}
+							else
+							{
+								al_file.Add(LogContent);
+								//先移除缓存，写出失败时已写出的日志不会再被写出
+								cp.Remove();
+								switch (_ht["AppenderType"].ToString())
+								{
+									case "Text":
+										foreach (string tmp in al_file)
+										{
+											Write2Appender(Appenders.OracleUsingText, _ht["AppenderInf"].ToString(), tmp);
+										}
+										break;
+									case "StoredProcedure":
+										foreach (string tmp in al_file)
+										{
+											Write2Appender(Appenders.OracleUsingSP, _ht["AppenderInf"].ToString(), tmp);
+										}
+										break;
+								}
 
-							//写完application之后，释放application的内存
-							al_file.Clear();
-							al_file = null;
-							cp.Remove();
+								//写完application之后，释放application的内存
+								al_file.Clear();
+								al_file = null;
+							}
 						}
 					}
 					else

@@ -20,7 +20,6 @@ namespace TalroRio.AppLog.Configuration
 		public LogEntity()
 		{
 			EventDate = DateTimeFun.GetFullDateTime();
-			Level ="Default";
 			Source = "Default";
 			Trigger = "Default";
 			Message = "Default";
@@ -30,7 +29,6 @@ namespace TalroRio.AppLog.Configuration
 		public LogEntity(string Msg)
 		{
 			EventDate = DateTimeFun.GetFullDateTime();
-			Level = "Default";
 			Source = "Default";
 			Trigger = "Default";
 			Message = Msg;

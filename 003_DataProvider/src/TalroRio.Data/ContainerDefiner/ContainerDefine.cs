@@ -205,6 +205,8 @@ namespace TalroRio.Data.ContainerDefiner
     #region 释放对象资源(2个DataReader,1个DataSet,1个DataTable)、2个数据适配器
         public void Dispose()
         {
+            //先取得缓存中的DataSet，再移除缓存
+            DataSet dataSet = (_usehttpContextCache && System.Web.HttpContext.Current == null) ? null : this.DataSet;
             if (System.Web.HttpRuntime.Cache[_cacheName+"DS_RT"] != null)
                 System.Web.HttpRuntime.Cache.Remove(_cacheName+"DS_RT");
             if (System.Web.HttpContext.Current != null && System.Web.HttpContext.Current.Cache[_cacheName+"DS_C"] != null)
@@ -219,7 +221,6 @@ namespace TalroRio.Data.ContainerDefiner
                 this.DataTable.Dispose();
             if (this.SqlDataReader != null)
                 this.SqlDataReader.Dispose();
-            DataSet dataSet = (_usehttpContextCache && System.Web.HttpContext.Current == null) ? null : this.DataSet;
             if (dataSet != null)
                 dataSet.Dispose();
 

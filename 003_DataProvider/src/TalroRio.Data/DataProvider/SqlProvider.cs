@@ -34,9 +34,9 @@ namespace TalroRio.Data.DataProvider
             {
                 conn.Open();
                 SqlTransaction trans = conn.BeginTransaction();
-                PrepareCommand(cmd, conn, trans, cmdType, cmdText, commandParameters);
                 try
                 {
+                    PrepareCommand(cmd, conn, trans, cmdType, cmdText, commandParameters);
                     val = cmd.ExecuteNonQuery();
                     trans.Commit();
                 }
@@ -54,9 +54,9 @@ namespace TalroRio.Data.DataProvider
             }
             else
             {
-                PrepareCommand(cmd, conn, null, cmdType, cmdText, commandParameters);
                 try
                 {
+                    PrepareCommand(cmd, conn, null, cmdType, cmdText, commandParameters);
                     //调用 ExecuteNonQuery，并返回受影响的行数
                     val = cmd.ExecuteNonQuery();
                 }                
@@ -142,8 +142,17 @@ namespace TalroRio.Data.DataProvider
         {
             conn = connection;
             cmd = new SqlCommand();
-            PrepareCommand(cmd, conn, null, cmdType, cmdText, commandParameters);
-            sdr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                PrepareCommand(cmd, conn, null, cmdType, cmdText, commandParameters);
+                sdr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                //未能返回SqlDataReader时由此关闭连接
+                CloseConnection(conn);
+                throw;
+            }
 
             return sdr;
         }
@@ -359,8 +368,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (System.Data.DataSet ds = new System.Data.DataSet())
             {
-                ExecuteDataAdapter(cmdText).Fill(ds);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText).Fill(ds);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -377,8 +392,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (System.Data.DataSet ds = new System.Data.DataSet())
             {
-                ExecuteDataAdapter(cmdText,cmdType,commandParameters).Fill(ds,srcTable);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText,cmdType,commandParameters).Fill(ds,srcTable);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -396,8 +417,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (System.Data.DataSet ds = new System.Data.DataSet())
             {
-                ExecuteDataAdapter(cmdText, cmdType, connectionKey,commandParameters).Fill(ds, srcTable);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, cmdType, connectionKey,commandParameters).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -412,8 +439,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (System.Data.DataSet ds = new System.Data.DataSet())
             {
-                ExecuteDataAdapter(cmdText).Fill(ds, srcTable);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -429,8 +462,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (System.Data.DataSet ds = new System.Data.DataSet())
             {
-                ExecuteDataAdapter(cmdText, connectionKey).Fill(ds, srcTable);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, connectionKey).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }

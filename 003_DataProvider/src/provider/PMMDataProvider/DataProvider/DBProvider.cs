@@ -101,10 +101,10 @@ namespace TalroRio.Data.DataProvider
             {
                 conn.Open();
                 DbTransaction trans = conn.BeginTransaction();
-                //設定command物件的connection、transaction及其他屬性
-                PrepareCommand(cmd, conn, trans, cmdType, cmdText, commandParameters);
                 try
                 {
+                    //設定command物件的connection、transaction及其他屬性
+                    PrepareCommand(cmd, conn, trans, cmdType, cmdText, commandParameters);
                     retval = cmd.ExecuteNonQuery();
                     trans.Commit();
                 }
@@ -274,8 +274,17 @@ namespace TalroRio.Data.DataProvider
             FunctionFormat();
             conn = connection;
             cmd = _dbpf.CreateCommand();
-            PrepareCommand(cmd, conn, null, cmdType, cmdText, commandParameters);
-            odr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                PrepareCommand(cmd, conn, null, cmdType, cmdText, commandParameters);
+                odr = cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            catch
+            {
+                //未能傳回DataReader時由此關閉連線
+                CloseConnection(conn);
+                throw;
+            }
             return odr;
         }
         #endregion
@@ -372,8 +381,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText).Fill(ds);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText).Fill(ds);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -388,8 +403,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText, connectionKey).Fill(ds);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, connectionKey).Fill(ds);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -406,8 +427,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText, cmdType, connectionKey, commandParameters).Fill(ds, srcTable);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, cmdType, connectionKey, commandParameters).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -423,8 +450,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText, cmdType, commandParameters).Fill(ds, srcTable);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, cmdType, commandParameters).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -438,8 +471,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText).Fill(ds, srcTable);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -454,8 +493,14 @@ namespace TalroRio.Data.DataProvider
         {
             using (DataSet ds = new DataSet())
             {
-                ExecuteDataAdapter(cmdText, connectionKey).Fill(ds, srcTable);
-                Dispose();
+                try
+                {
+                    ExecuteDataAdapter(cmdText, connectionKey).Fill(ds, srcTable);
+                }
+                finally
+                {
+                    Dispose();
+                }
                 return ds;
             }
         }
@@ -526,7 +571,7 @@ namespace TalroRio.Data.DataProvider
         {
             if (connString != null && connString != string.Empty)
             {
-                if (connString.IndexOf("Data Source") < 0 && connString.IndexOf("DataBase") < 0)
+                if (connString.IndexOf("Data Source", StringComparison.OrdinalIgnoreCase) < 0 && connString.IndexOf("DataBase", StringComparison.OrdinalIgnoreCase) < 0)
                 {
                     connString = Cryptography.StrengthDecrypting(connString, SuitConfigProvider.GetItem("TalroRio.Security.Configuration.TokenKey"));
                 }

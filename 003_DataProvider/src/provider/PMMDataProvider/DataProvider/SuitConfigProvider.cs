@@ -17,8 +17,6 @@ namespace TalroRio.Data.DataProvider
          
         public static string docName = string.Empty;
 
-        private static XmlNode node = null;
-
         private static ConfigFileType _configType = ConfigFileType.WebConfig;
 
         public static ConfigFileType ConfigType
@@ -117,7 +115,7 @@ namespace TalroRio.Data.DataProvider
                 connString = value;
                 if (connString != null && connString != string.Empty)
                 {
-                    if (connString.IndexOf("DataBase") < 0 && connString.IndexOf("Data Source") < 0)
+                    if (connString.IndexOf("DataBase", StringComparison.OrdinalIgnoreCase) < 0 && connString.IndexOf("Data Source", StringComparison.OrdinalIgnoreCase) < 0)
                     {
                         connString = Cryptography.StrengthDecrypting(connString, GetItem("TalroRio.Security.Configuration.TokenKey"));
                     }
@@ -138,7 +136,7 @@ namespace TalroRio.Data.DataProvider
         {
             XmlDocument doc = new XmlDocument();//XML物件
             loadConfigDoc(doc);//找Config文件路徑
-            node = doc.SelectSingleNode("//appSettings"); //找Appsettings Node
+            XmlNode node = doc.SelectSingleNode("//appSettings"); //找Appsettings Node
             if (node == null)
                 throw new InvalidOperationException("appSettings section not found");
             XmlElement elem = (XmlElement)node.SelectSingleNode("//add[@key='" + key + "']");//找尋此字串底下子集合值
@@ -157,7 +155,7 @@ namespace TalroRio.Data.DataProvider
         {
             XmlDocument doc = new XmlDocument();//XML物件
             loadConfigDoc(doc);//找Config文件路徑
-            node = doc.SelectSingleNode("//appSettings"); //找Appsettings Node
+            XmlNode node = doc.SelectSingleNode("//appSettings"); //找Appsettings Node
             if (node == null)
                 throw new InvalidOperationException("appSettings section not found");
             XmlElement elem = (XmlElement)node.SelectSingleNode("//add[@key='" + key + "']");//找尋此字串底下子集合值
@@ -182,11 +180,14 @@ namespace TalroRio.Data.DataProvider
         {
             XmlDocument doc = new XmlDocument();//XML物件
             loadConfigDoc(doc);//找Config文件路徑
-            node = doc.SelectSingleNode("//appSettings"); //找Appsettings Node
+            XmlNode node = doc.SelectSingleNode("//appSettings"); //找Appsettings Node
             if (node == null)
                 throw new InvalidOperationException("appSettings section not found");
 
-            node.RemoveChild(node.SelectSingleNode("//add[@key='" + Key + "']"));
+            XmlNode elem = node.SelectSingleNode("//add[@key='" + Key + "']");
+            if (elem == null)
+                return false;
+            node.RemoveChild(elem);
 
             saveConfigDoc(doc, docName);
             return true;
@@ -211,11 +212,11 @@ namespace TalroRio.Data.DataProvider
         {
             if (_configType == ConfigFileType.WebConfig)
             {
-                docName = System.Web.HttpContext.Current.Server.MapPath("web.config");
+                docName = System.Web.HttpContext.Current.Server.MapPath("~/web.config");
             }
             else
             {
-                docName = Assembly.GetEntryAssembly().GetName().Name;
+                docName = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Assembly.GetEntryAssembly().GetName().Name);
                 docName += ".exe.config";
             }
             cfgDoc.XmlResolver = null;

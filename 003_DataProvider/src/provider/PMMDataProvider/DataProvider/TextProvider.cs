@@ -18,7 +18,7 @@ namespace TalroRio.Data.DataProvider
         {
             if (IsFileExit(Fileinfo))
             {
-                StreamReader sr = new StreamReader(Fileinfo, Encoding.Default);
+                StreamReader sr = new StreamReader(Fileinfo, Encoding.UTF8);
                 try
                 {
                     string logs = sr.ReadToEnd();

@@ -25,6 +25,8 @@ namespace TalroRio.Data.DataProvider
                 List<Hashtable> Lxml = new List<Hashtable>();
                 foreach (XmlNode xn in nodelist)
                 {
+                    if (xn.NodeType != XmlNodeType.Element)
+                        continue;//略過註解及文字節點
                     ht = new Hashtable();
                     XmlElement xe = (XmlElement)xn;
                     XmlNodeList xnl = xe.ChildNodes;

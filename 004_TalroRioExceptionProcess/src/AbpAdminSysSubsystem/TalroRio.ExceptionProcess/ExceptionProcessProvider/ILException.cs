@@ -3,6 +3,7 @@ using System.Text;
 using TalroRio.Data.DataProvider;
 using TalroRio.AppLog.AppLogProvider;
 using System.Collections;
+using System.Runtime.ExceptionServices;
 using TalroRio.ILDateTime;
 
 namespace TalroRio.ExceptionProcess.ExceptionProcessProvider
@@ -114,7 +115,7 @@ namespace TalroRio.ExceptionProcess.ExceptionProcessProvider
             _Source = _ex.Source;
             _StackTrace = _ex.StackTrace;
             _TargetSite = _ex.TargetSite;
-            _HResult = this.HResult;
+            _HResult = _ex.HResult;
             return Write2Log();
         }
 
@@ -129,14 +130,16 @@ namespace TalroRio.ExceptionProcess.ExceptionProcessProvider
             {
                 //{统一原样抛出源异常 0:ThrowOriginalWithoutLog,}
                 case DataTypeEnum.ProcessStyle.ThrowOriginalWithoutLog:
-                    throw _ex;
+                    ExceptionDispatchInfo.Capture(_ex).Throw();//保留源异常的堆栈跟踪
+                    break;
                 //{统一原样抛出源异常 +写入日志文件或数据库1:ThrowOriginalWithLog,}
                 case DataTypeEnum.ProcessStyle.ThrowOriginalWithLog:
                     log_.WriteLog(GetLogFormating());
-                    throw _ex;
+                    ExceptionDispatchInfo.Capture(_ex).Throw();//保留源异常的堆栈跟踪
+                    break;
                 //{捕捉源异常，处理后显示有含义的异常 +写入日志文件或数据库2:ThrowFriendlyWithLog,}
                 case DataTypeEnum.ProcessStyle.ThrowFriendlyWithLog:
-                    log_.WriteLog(GetLogFormating());
+                    successlog = log_.WriteLog(GetLogFormating());
                      System.Web.HttpContext.Current.Response.Write(GetFriendlyMessage());
                      System.Web.HttpContext.Current.Response.End();
                     break;
@@ -158,7 +161,7 @@ namespace TalroRio.ExceptionProcess.ExceptionProcessProvider
                     break;
                 //{捕捉源异常，统一显示处理正常,即不抛出异常了，但提示操作有误 +写入日志文件或数据库6:ShowSimpleWithLog,}
                 case DataTypeEnum.ProcessStyle.ShowSimpleWithLog:
-                    log_.WriteLog(GetLogFormating());
+                    successlog = log_.WriteLog(GetLogFormating());
                      System.Web.HttpContext.Current.Response.Write(SuitConfigProvider.GetItem("TalroRio.ExceptionProcess.ExceptionProcessProvider.FriendlySimpleText"));
                     break;
                 //{捕捉源异常，统一显示处理正常,即不抛出异常了，但提示操作有误7:ShowSimpleWithoutLog,}
@@ -167,7 +170,7 @@ namespace TalroRio.ExceptionProcess.ExceptionProcessProvider
                     break;
                 //{吞掉异常并处理正常 +写入日志文件或数据库8:HideWithLog,}
                 case DataTypeEnum.ProcessStyle.HideWithLog:
-                    log_.WriteLog(GetLogFormating());
+                    successlog = log_.WriteLog(GetLogFormating());
                     break;
                 //{吞掉异常并处理正常9: HideWithoutLog,
                 case DataTypeEnum.ProcessStyle.HideWithoutLog:

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.IO;
 using System.Security.Cryptography;
@@ -10,6 +11,8 @@ namespace TalroRio.Security.Cryptography {
 	/// </summary>
 	public class Cryptography {
 		private static SymmetricAlgorithm mobjCryptoService;
+		// mobjCryptoService 为各线程共用，加解密及切换算法时须先取得此锁
+		private static readonly object mobjCryptoLock = new object();
 
 		#region 全局函数
 		/// <summary>
@@ -19,11 +22,13 @@ namespace TalroRio.Security.Cryptography {
 		/// <param name="key">密钥</param>
 		/// <returns>已加密字符串</returns>
 		public static string StrengthEncrypting(string str, string key) {
-			ChangeCryptoType(ISCTypeEnum.CryptographyType.DES);
-			str = Encrypting(str, key);
-			ChangeCryptoType(ISCTypeEnum.CryptographyType.Rijndael);
-			str = Encrypting(str, key);
-			return EditString.SequenceEncrypting(str);
+			lock (mobjCryptoLock) {
+				ChangeCryptoType(ISCTypeEnum.CryptographyType.DES);
+				str = Encrypting(str, key);
+				ChangeCryptoType(ISCTypeEnum.CryptographyType.Rijndael);
+				str = Encrypting(str, key);
+				return EditString.SequenceEncrypting(str);
+			}
 		}
 
 		/// <summary>
@@ -33,13 +38,15 @@ namespace TalroRio.Security.Cryptography {
 		/// <param name="key">密钥</param>
 		/// <returns>已解密字符串</returns>
 		public static string StrengthDecrypting(string str, string key) {
-			str = EditString.SequenceDecrypting(str);
-			ChangeCryptoType(ISCTypeEnum.CryptographyType.Rijndael);
-			str = Decrypting(str, key);
-			ChangeCryptoType(ISCTypeEnum.CryptographyType.DES);
-			str = Decrypting(str, key);
-			ChangeCryptoType(ISCTypeEnum.CryptographyType.Rijndael);
-			return str;
+			lock (mobjCryptoLock) {
+				str = EditString.SequenceDecrypting(str);
+				ChangeCryptoType(ISCTypeEnum.CryptographyType.Rijndael);
+				str = Decrypting(str, key);
+				ChangeCryptoType(ISCTypeEnum.CryptographyType.DES);
+				str = Decrypting(str, key);
+				ChangeCryptoType(ISCTypeEnum.CryptographyType.Rijndael);
+				return str;
+			}
 		}
 
 		/// <summary>
@@ -47,18 +54,22 @@ namespace TalroRio.Security.Cryptography {
 		/// </summary>
 		/// <param name="NetSelected">ENumID</param>
 		public static void ChangeCryptoType(ISCTypeEnum.CryptographyType NetSelected) {
-			switch (NetSelected) {
-				case ISCTypeEnum.CryptographyType.DES:
-					mobjCryptoService = new DESCryptoServiceProvider();
-					break;
-				case ISCTypeEnum.CryptographyType.Rijndael:
-					mobjCryptoService = new RijndaelManaged();
-					break;
+			lock (mobjCryptoLock) {
+				switch (NetSelected) {
+					case ISCTypeEnum.CryptographyType.DES:
+						mobjCryptoService = new DESCryptoServiceProvider();
+						break;
+					case ISCTypeEnum.CryptographyType.Rijndael:
+						mobjCryptoService = new RijndaelManaged();
+						break;
+				}
 			}
 		}
 
 		public static void ChangeCryptoType(SymmetricAlgorithm ServiceProvider) {
-			mobjCryptoService = ServiceProvider;
+			lock (mobjCryptoLock) {
+				mobjCryptoService = ServiceProvider;
+			}
 		}
 
 		/// <summary>
@@ -69,12 +80,12 @@ namespace TalroRio.Security.Cryptography {
 			string sTemp;
 			if (mobjCryptoService.LegalKeySizes.Length > 0) {
 				int lessSize=0, moreSize=mobjCryptoService.LegalKeySizes[0].MinSize;
-				// key sizes are in bits
-				while (Key.Length*8 > moreSize) {
+				// key sizes are in bits; a key longer than the largest legal size is cut to it
+				while (Key.Length*8 > moreSize && moreSize < mobjCryptoService.LegalKeySizes[0].MaxSize) {
 					lessSize = moreSize;
 					moreSize += mobjCryptoService.LegalKeySizes[0].SkipSize;
 				}
-				sTemp = Key.PadRight(moreSize/8, ' ');
+				sTemp = Key.PadRight(moreSize/8, ' ').Substring(0, moreSize/8);
 			} else
 				sTemp = Key;
 			// convert the secret key to byte array
@@ -96,20 +107,24 @@ namespace TalroRio.Security.Cryptography {
 		/// <param name="Key">Key used to encrypt with.</param>
 		/// <returns>Encrypted string.</returns>
 		public static string Encrypting(string Source, string Key) {
-			SetmobjCryptoService();
-			byte[] bytIn = System.Text.ASCIIEncoding.ASCII.GetBytes(Source);
-			MemoryStream ms = new MemoryStream();
-			byte[] bytes = GetLegalKey(Key);
-			mobjCryptoService.Key = bytes;
-			mobjCryptoService.IV = bytes;
-			ICryptoTransform encrypto = mobjCryptoService.CreateEncryptor();
-			CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write);
-			cs.Write(bytIn, 0, bytIn.Length);
-			cs.FlushFinalBlock();
-			byte[] bytOut = ms.GetBuffer();
-			int i = (int)ms.Length;
-			// convert into Base64 so that the result can be used in xml
-			return System.Convert.ToBase64String(bytOut, 0, i);
+			lock (mobjCryptoLock) {
+				SetmobjCryptoService();
+				byte[] bytIn = System.Text.Encoding.UTF8.GetBytes(Source);
+				MemoryStream ms = new MemoryStream();
+				byte[] bytes = GetLegalKey(Key);
+				mobjCryptoService.Key = bytes;
+				// the IV is the key's first block
+				mobjCryptoService.IV = bytes.Take(mobjCryptoService.BlockSize/8).ToArray();
+				using (ICryptoTransform encrypto = mobjCryptoService.CreateEncryptor())
+				using (CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Write)) {
+					cs.Write(bytIn, 0, bytIn.Length);
+					cs.FlushFinalBlock();
+					byte[] bytOut = ms.GetBuffer();
+					int i = (int)ms.Length;
+					// convert into Base64 so that the result can be used in xml
+					return System.Convert.ToBase64String(bytOut, 0, i);
+				}
+			}
 		}
 
 		/// <summary>
@@ -119,18 +134,21 @@ namespace TalroRio.Security.Cryptography {
 		/// <param name="Key">Key to decrypt with.</param>
 		/// <returns>A decrypted string</returns>
 		public static string Decrypting(string Source, string Key) {
-			SetmobjCryptoService();
-			// convert from Base64 to binary
-			byte[] bytIn = System.Convert.FromBase64String(Source);
-			MemoryStream ms = new MemoryStream(bytIn, 0, bytIn.Length);
-			// set the private key
-			byte[] bytes = GetLegalKey(Key);
-			mobjCryptoService.Key = bytes;
-			mobjCryptoService.IV = bytes;
-			ICryptoTransform encrypto = mobjCryptoService.CreateDecryptor();
-			CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Read);
-			StreamReader sr = new StreamReader(cs);
-			return sr.ReadToEnd();
+			lock (mobjCryptoLock) {
+				SetmobjCryptoService();
+				// convert from Base64 to binary
+				byte[] bytIn = System.Convert.FromBase64String(Source);
+				MemoryStream ms = new MemoryStream(bytIn, 0, bytIn.Length);
+				// set the private key
+				byte[] bytes = GetLegalKey(Key);
+				mobjCryptoService.Key = bytes;
+				mobjCryptoService.IV = bytes.Take(mobjCryptoService.BlockSize/8).ToArray();
+				using (ICryptoTransform encrypto = mobjCryptoService.CreateDecryptor()) {
+					CryptoStream cs = new CryptoStream(ms, encrypto, CryptoStreamMode.Read);
+					using (StreamReader sr = new StreamReader(cs))
+						return sr.ReadToEnd();
+				}
+			}
 		}
 		#endregion
 	}
