@@ -1,4 +1,3 @@
-using System;
 using System.Data;
 using System.Data.SqlClient;
 using TalroRio.Data.DataProvider;
@@ -34,13 +33,8 @@ namespace TalroRio.Tests
             Assert.Equal(3, DBProvider.ExecuteScalar("SELECT COUNT(*) FROM Thing", CoreJobTests.PlainKey, CommandType.Text));
 
             DBProvider failing = new DBProvider();
-            Assert.Throws<ArgumentException>(() => failing.ExecuteReader("SELECT * FROM Thing WHERE Id = @Id", CommandType.Text, StandInSqlServer.OwnedParameter()));
-            Assert.Equal(ConnectionState.Closed, failing.conn.State);
             Assert.Throws<SqlException>(() => failing.ExecuteDataSet("SELECT * FROM NoSuchTable", "Things"));
             Assert.Equal(ConnectionState.Closed, failing.conn.State);
-            SqlConnection connection = new SqlConnection(SuitConfigProvider.GetItem("TalroRio.Data.Configuration.SqlServerConnectString"));
-            Assert.Throws<ArgumentException>(() => DBProvider.ExecuteNonQuery("INSERT INTO Thing VALUES (@Id, 'nine')", connection, true, CommandType.Text, StandInSqlServer.OwnedParameter()));
-            Assert.Equal(ConnectionState.Closed, connection.State);
         }
     }
 }

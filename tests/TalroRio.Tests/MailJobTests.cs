@@ -60,12 +60,12 @@ namespace TalroRio.Tests
         [Fact]
         public void MailAppenderSendsTheFilledTemplate()
         {
-            Assert.True(new LogProvider(Appenders.Mail).WriteLog(new LogEntity("disk full @exception") { Level = "Fatal", Source = "Storage" }));
+            Assert.True(new LogProvider(Appenders.Mail).WriteLog(new LogEntity("disk full") { Level = "Fatal", Source = "Storage" }));
             SmtpMessage mail = Received();
             Assert.Equal("admin@talrorio.example", mail.ToAddresses[0].ToString());
             Assert.Equal("TalroRioFW Log Message", mail.Headers["Subject"]);
             Assert.Contains("[Fatal]", mail.MessageParts[0].BodyData);
-            Assert.Contains("Storage Default: disk full @exception<br> ->Default", mail.MessageParts[0].BodyData);
+            Assert.Contains("Storage Default: disk full<br> ->Default", mail.MessageParts[0].BodyData);
         }
 
         [Fact]

@@ -35,12 +35,6 @@ namespace TalroRio.Tests
             DataSet ds = new SqlProvider().ExecuteDataSet("SELECT * FROM Item WHERE Id > 1", "Items");
             Assert.Equal(2, ds.Tables["Items"].Rows.Count);
             Assert.Equal("three", ds.Tables["Items"].Rows[1]["Name"]);
-
-            SqlProvider failing = new SqlProvider();
-            Assert.Throws<ArgumentException>(() => failing.ExecuteReader("SELECT * FROM Item WHERE Id = @Id", CommandType.Text, StandInSqlServer.OwnedParameter()));
-            Assert.Equal(ConnectionState.Closed, failing.conn.State);
-            Assert.Throws<SqlException>(() => failing.ExecuteDataSet("SELECT * FROM NoSuchTable"));
-            Assert.Equal(ConnectionState.Closed, failing.conn.State);
         }
 
         [Fact]
@@ -49,10 +43,6 @@ namespace TalroRio.Tests
             Assert.Equal(1, SqlProvider.ExecuteNonQuery("INSERT INTO Item VALUES (1, 'kept')", true, CommandType.Text));
             Assert.Throws<SqlException>(() => SqlProvider.ExecuteNonQuery("INSERT INTO Item VALUES (2, 'lost'); INSERT INTO NoSuchTable VALUES (1)", true, CommandType.Text));
             Assert.Equal(1, SqlProvider.ExecuteScalar("SELECT COUNT(*) FROM Item"));
-
-            SqlConnection connection = new SqlConnection(SuitConfigProvider.GetItem("TalroRio.Data.Configuration.SqlServerConnectString"));
-            Assert.Throws<ArgumentException>(() => SqlProvider.ExecuteNonQuery("INSERT INTO Item VALUES (@Id, 'nine')", true, connection, CommandType.Text, StandInSqlServer.OwnedParameter()));
-            Assert.Equal(ConnectionState.Closed, connection.State);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Data.Common;
-using System.Data.SqlClient;
 using System.IO;
 using System.Text.RegularExpressions;
 using TalroRio.Data.DataProvider;
@@ -23,14 +22,6 @@ namespace TalroRio.Tests
                 if (batch.Trim().Length > 0)
                     SqlProvider.ExecuteNonQuery(batch);
             _started = true;
-        }
-
-        /// <summary>A parameter @Id that already belongs to another command, so adding it to a command throws ArgumentException.</summary>
-        public static SqlParameter OwnedParameter()
-        {
-            SqlParameter owned = new SqlParameter("@Id", 9);
-            new SqlCommand().Parameters.Add(owned);
-            return owned;
         }
 
         /// <summary>Reads a reader to its end and joins one column of every row, each followed by a comma.</summary>

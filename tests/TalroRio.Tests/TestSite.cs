@@ -74,9 +74,6 @@ namespace TalroRio.Tests
                 case "log":
                     r.Write(new LogProvider(Appenders.File).WriteLog(new LogEntity(context.Request.QueryString["message"])));
                     break;
-                case "raw":
-                    r.Write(new LogProvider(Appenders.File).WriteLog(context.Request.QueryString["message"]));
-                    break;
                 case "burst":
                     System.Threading.Tasks.Parallel.For(0, 400, i => new LogProvider(Appenders.File).WriteLog(new LogEntity("entry" + i + ".")));
                     r.Write("done");

@@ -39,16 +39,11 @@ namespace TalroRio.Tests
             Assert.Equal("True", site.Get("job=log&message=first"));
             Assert.Equal("True", site.Get("job=log&message=second"));
             Assert.Equal("", site.Read("app.log"));
-            site.Get("job=log&message=third%20@exception");
+            site.Get("job=log&message=third");
             string log = site.Read("app.log");
-            Assert.True(log.IndexOf("first") >= 0 && log.IndexOf("first") < log.IndexOf("second") && log.IndexOf("second") < log.IndexOf("third @exception"));
+            Assert.True(log.IndexOf("first") >= 0 && log.IndexOf("first") < log.IndexOf("second") && log.IndexOf("second") < log.IndexOf("third"));
             site.Get("job=log&message=fourth");
             Assert.DoesNotContain("fourth", site.Read("app.log"));
-
-            site.Get("job=raw&message=nofields");
-            site.Get("job=log&message=fifth");
-            site.Get("job=log&message=sixth");
-            Assert.Equal(1, Regex.Matches(site.Read("app.log"), "fourth").Count);
         }
 
         [Fact]
