@@ -189,7 +189,7 @@ namespace TalroRio.AppLog.AppLogProvider
 						//语句中的占位符即为参数
 						SqlParameter[] SqlTextParas = new SqlParameter[LogTokens.Length];
 						for (int i = 0; i < LogTokens.Length; i++)
-							SqlTextParas[i] = new SqlParameter(LogTokens[i], ParmsTextArray[i].ToString());
+							SqlTextParas[i] = new SqlParameter(LogTokens[i], ParmsTextArray[i]);
 						SqlProvider.ExecuteNonQuery(tmpSqlText, AppenderInf, false, CommandType.Text, SqlTextParas);
 						break;
 					#endregion SQLServerUsingText
@@ -200,17 +200,17 @@ namespace TalroRio.AppLog.AppLogProvider
 						string[] ParmsStoreProceduresArray = LogData.Split(';');
 						SqlParameter[] SqlParas = new SqlParameter[6];
 						SqlParas[0] = new SqlParameter("@ILEventDate", System.Data.SqlDbType.DateTime, 32);
-						SqlParas[0].Value = ParmsStoreProceduresArray[0].ToString();
+						SqlParas[0].Value = ParmsStoreProceduresArray[0];
 						SqlParas[1] = new SqlParameter("@ILLevel", System.Data.SqlDbType.NVarChar, 20);
-						SqlParas[1].Value = ParmsStoreProceduresArray[1].ToString();
+						SqlParas[1].Value = ParmsStoreProceduresArray[1];
 						SqlParas[2] = new SqlParameter("@ILSource", System.Data.SqlDbType.NVarChar, 50);
-						SqlParas[2].Value = ParmsStoreProceduresArray[2].ToString();
+						SqlParas[2].Value = ParmsStoreProceduresArray[2];
 						SqlParas[3] = new SqlParameter("@ILTrigger", System.Data.SqlDbType.NVarChar, 100);
-						SqlParas[3].Value = ParmsStoreProceduresArray[3].ToString();
+						SqlParas[3].Value = ParmsStoreProceduresArray[3];
 						SqlParas[4] = new SqlParameter("@ILMessage", System.Data.SqlDbType.NVarChar, 1000);
-						SqlParas[4].Value = ParmsStoreProceduresArray[4].ToString();
+						SqlParas[4].Value = ParmsStoreProceduresArray[4];
 						SqlParas[5] = new SqlParameter("@ILException", System.Data.SqlDbType.NVarChar, 1000);
-						SqlParas[5].Value = ParmsStoreProceduresArray[5].ToString();
+						SqlParas[5].Value = ParmsStoreProceduresArray[5];
 
 						SqlProvider.ExecuteNonQuery(tmpSqlStoreProcedure, AppenderInf, false, CommandType.StoredProcedure, SqlParas);
 						break;
@@ -227,7 +227,7 @@ namespace TalroRio.AppLog.AppLogProvider
 							if (tmpOraText.IndexOf(LogTokens[i]) < 0)
 								continue;
 							tmpOraText = tmpOraText.Replace(LogTokens[i], ":" + LogTokens[i].Substring(1));
-							OraTextPara.Add(new OracleParameter(LogTokens[i].Substring(1), ParmsTextArrayOra[i].ToString()));
+							OraTextPara.Add(new OracleParameter(LogTokens[i].Substring(1), ParmsTextArrayOra[i]));
 						}
 						OracleProvider.ExecuteNonQuery(tmpOraText, AppenderInf, false, CommandType.Text, OraTextPara.ToArray());
 						break;
@@ -239,17 +239,17 @@ namespace TalroRio.AppLog.AppLogProvider
 						string[] ParmsStoreProceduresArrayOra = LogData.Split(';');
 						OracleParameter[] OraPara = new OracleParameter[6];
 						OraPara[0] = new OracleParameter("ILEventDate", System.Data.OracleClient.OracleType.VarChar, 32);
-						OraPara[0].Value = ParmsStoreProceduresArrayOra[0].ToString();
+						OraPara[0].Value = ParmsStoreProceduresArrayOra[0];
 						OraPara[1] = new OracleParameter("ILLevel", System.Data.OracleClient.OracleType.VarChar, 20);
-						OraPara[1].Value = ParmsStoreProceduresArrayOra[1].ToString();
+						OraPara[1].Value = ParmsStoreProceduresArrayOra[1];
 						OraPara[2] = new OracleParameter("ILSource", System.Data.OracleClient.OracleType.VarChar, 50);
-						OraPara[2].Value = ParmsStoreProceduresArrayOra[2].ToString();
+						OraPara[2].Value = ParmsStoreProceduresArrayOra[2];
 						OraPara[3] = new OracleParameter("ILTrigger", System.Data.OracleClient.OracleType.VarChar, 100);
-						OraPara[3].Value = ParmsStoreProceduresArrayOra[3].ToString();
+						OraPara[3].Value = ParmsStoreProceduresArrayOra[3];
 						OraPara[4] = new OracleParameter("ILMessage", System.Data.OracleClient.OracleType.VarChar, 1000);
-						OraPara[4].Value = ParmsStoreProceduresArrayOra[4].ToString();
+						OraPara[4].Value = ParmsStoreProceduresArrayOra[4];
 						OraPara[5] = new OracleParameter("ILException", System.Data.OracleClient.OracleType.VarChar, 1000);
-						OraPara[5].Value = ParmsStoreProceduresArrayOra[5].ToString();
+						OraPara[5].Value = ParmsStoreProceduresArrayOra[5];
 
 						OracleProvider.ExecuteNonQuery(tmpOraStoreProcedure, AppenderInf, false, CommandType.StoredProcedure, OraPara);
 						break;

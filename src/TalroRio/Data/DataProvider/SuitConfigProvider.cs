@@ -40,7 +40,7 @@ namespace TalroRio.Data.DataProvider
         /// <returns></returns>
         public static string GetItem(string key)
         {
-            return ConfigurationSettings.AppSettings[key] != null ? ConfigurationSettings.AppSettings[key].ToString() : string.Empty;
+            return ConfigurationSettings.AppSettings[key] != null ? ConfigurationSettings.AppSettings[key] : string.Empty;
         }
         /// <summary>
         /// 讀取自訂區段configuraion的值

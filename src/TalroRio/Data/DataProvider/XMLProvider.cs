@@ -16,10 +16,9 @@ namespace TalroRio.Data.DataProvider
         {
             if (IsFileExit(FileInfo))
             {
-                string xmlFile = FileInfo;
                 XmlDocument doc = new XmlDocument();//XML物件
                 doc.XmlResolver = null;
-                doc.Load(xmlFile);//讀檔
+                doc.Load(FileInfo);//讀檔
                 XmlNodeList nodelist = doc.SelectSingleNode(SingleNode).ChildNodes;
                 Hashtable ht;
                 List<Hashtable> Lxml = new List<Hashtable>();

@@ -184,8 +184,7 @@ namespace TalroRio.ExceptionProcess.ExceptionProcessProvider
         /// </summary>
         private string GetFriendlyMessage()
         {
-            Hashtable table = new Hashtable();
-            table = SuitConfigProvider.GetSection("TalroRio.ExceptionProcess.Configuration/ILExceptionModel");
+            Hashtable table = SuitConfigProvider.GetSection("TalroRio.ExceptionProcess.Configuration/ILExceptionModel");
             StringBuilder messages = new StringBuilder();
             messages.Append("<br>");
             messages.Append("TalroRio.ExceptionProcess.ExceptionProcessProvider 提示，当前页面存在错误，您的操作已被中断：");
